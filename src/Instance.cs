@@ -31,7 +31,7 @@ namespace Dynamo.Translation.Base
         /// Expands an instance into the geometry of its definition's children, recursing into
         /// nested instances with the combined transform.
         /// </summary>
-        public IEnumerable<object> ToGeometries(CAD cadSource, DoubleVector transform)
+        public IEnumerable<object> ToGeometries(CAD cadSource, DoubleVector transform = null)
         {
             var fileLoader = cadSource.FileLoader;
             var component = fileLoader.GetObjectFromIds(this.ChildId, true) as Component;
