@@ -26,6 +26,9 @@ namespace Example
                 };
                 Console.WriteLine($"{(importedObject.IsDefinition ? "  definition " : "  ")}{importedObject}{details} {string.Join("; ", properties)}");
             }
+            Console.WriteLine("Geometry:");
+            foreach (var geometry in CAD.ConvertToGeometries(cad))
+                Console.WriteLine($"  {geometry}");
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Dynamo.Proxy
             {
                 Read(records);
             }
-            catch (Exception e) when (e is FormatException || e is KeyNotFoundException)
+            catch (FormatException)
             {
                 importedObjects.Items.Clear();
                 return false;
@@ -168,7 +168,7 @@ namespace Dynamo.Proxy
                         break;
                     case "3DFACE":
                         var face = new Brep();
-                        foreach (var corner in new[] { 10, 11, 12, 13 }.Select(code => record.Point(code, scale)))
+                        foreach (var corner in new[] { 10, 11, 12, 13 }.Where(code => record.Get(code) != null).Select(code => record.Point(code, scale)))
                         {
                             if (!face.Corners.Any(known => known.SequenceEqual(corner)))
                                 face.Corners.Add(corner);
@@ -201,17 +201,18 @@ namespace Dynamo.Proxy
             // about Z.
             foreach (var (instance, record) in instances)
             {
-                var definition = blocks[record.Get(2)];
+                // An insert of a block that is not read (an anonymous one) places nothing.
+                blocks.TryGetValue(record.Get(2), out var definition);
+                var basePoint = definition.BasePoint ?? new DoubleVector { 0, 0, 0 };
                 var at = record.Point(10, scale);
                 double angle = record.Number(50) * Math.PI / 180, cos = Math.Cos(angle), sin = Math.Sin(angle);
                 double scaleX = record.Number(41, 1), scaleY = record.Number(42, 1), scaleZ = record.Number(43, 1);
                 var transform = new DoubleVector { cos * scaleX, -sin * scaleY, 0, 0, sin * scaleX, cos * scaleY, 0, 0, 0, 0, scaleZ, 0 };
                 for (int row = 0; row < 12; row += 4)
                 {
-                    transform[row + 3] = at[row / 4] - transform[row] * definition.BasePoint[0]
-                        - transform[row + 1] * definition.BasePoint[1] - transform[row + 2] * definition.BasePoint[2];
+                    transform[row + 3] = at[row / 4] - transform[row] * basePoint[0] - transform[row + 1] * basePoint[1] - transform[row + 2] * basePoint[2];
                 }
-                instance.ChildId = definition.Id;
+                instance.ChildId = definition.Id ?? string.Empty;
                 instance.Transform = transform;
             }
 
