@@ -2,17 +2,40 @@ using System;
 using System.Linq;
 using Dynamo.Translation.Base;
 
+using PropertyName = Dynamo.Proxy.PropertyName;
+
 namespace Example
 {
     /// <summary>
-    /// Does the host's part: imports the DXF file named first on the command line and prints the
-    /// CAD and each object.
+    /// Does the host's part: imports the DXF file named first on the command line, prints the CAD,
+    /// each object and its geometry, then filters and selects objects as the host's nodes do.
     /// </summary>
     public static class Program
     {
         public static void Main(string[] args)
         {
             var cad = CAD.Import(args[0]);
+            Print(cad);
+
+            // One colour, one block name and two ids of the file's own drawn objects.
+            var drawn = cad.GetObjects(false).Where(o => !(o is Layer || o is RenderStyle)).ToList();
+            var color = drawn.First().GetPropertyValues(PropertyName.Color).First();
+            var blockName = drawn.SelectMany(o => o.GetPropertyValues(PropertyName.InstanceDefLabel)).FirstOrDefault();
+            var ids = drawn.Take(2).Select(o => o.Id).ToList();
+            var isEqualTo = new[] { (int)ComparisonOperator.IsEqualTo };
+            Console.WriteLine($"Filtered by Color = {color}:");
+            Print(ObjectSelectorCore.FilterByConditions(cad, new[] { (int)PropertyName.Color }, isEqualTo, new[] { color }));
+            Console.WriteLine($"Filtered by InstanceDefLabel = {blockName}:");
+            Print(ObjectSelectorCore.FilterByConditions(cad, new[] { (int)PropertyName.InstanceDefLabel }, isEqualTo, new[] { blockName }));
+            Console.WriteLine($"Selected {string.Join(", ", ids)}:");
+            Print(ObjectSelectorCore.ImportFromObjectIds(cad, ids));
+        }
+
+        /// <summary>
+        /// Prints the CAD, each object with its details and properties, then its geometry.
+        /// </summary>
+        static void Print(CAD cad)
+        {
             Console.WriteLine(cad);
             foreach (var importedObject in cad.GetObjects(true))
             {

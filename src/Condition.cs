@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Autodesk.DesignScript.Runtime;
 using Dynamo.Proxy;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 
 namespace Dynamo.Translation.Base
 {
@@ -60,6 +61,7 @@ namespace Dynamo.Translation.Base
         [JsonIgnore]
         public bool IsColorProperty => propertyName == PropertyName.Color;
 
+        [JsonConverter(typeof(StringEnumConverter))]
         public PropertyName Name => propertyName;
 
         [JsonProperty(PropertyName = "OP")]
