@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Autodesk.DesignScript.Geometry;
 using Dynamo.Translation.Base;
 
 using PropertyName = Dynamo.Proxy.PropertyName;
@@ -8,7 +9,8 @@ namespace Example
 {
     /// <summary>
     /// Does the host's part: imports the DXF file named first on the command line, prints the CAD,
-    /// each object and its geometry, then filters and selects objects as the host's nodes do.
+    /// each object and its geometry, filters and selects objects as the host's nodes do, and
+    /// exports the geometry to the file named second.
     /// </summary>
     public static class Program
     {
@@ -29,6 +31,8 @@ namespace Example
             Print(ObjectSelectorCore.FilterByConditions(cad, new[] { (int)PropertyName.InstanceDefLabel }, isEqualTo, new[] { blockName }));
             Console.WriteLine($"Selected {string.Join(", ", ids)}:");
             Print(ObjectSelectorCore.ImportFromObjectIds(cad, ids));
+            if (args.Length > 1)
+                Console.WriteLine($"Exported to {CAD.Export(args[1], CAD.ConvertToGeometries(cad).OfType<Geometry>().ToArray())}");
         }
 
         /// <summary>
