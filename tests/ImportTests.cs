@@ -69,9 +69,10 @@ namespace Dynamo.Translation.Base.Tests
             Assert.Equal("This operation is not supported for files with this extension", Assert.Throws<FileLoadException>(() => CAD.Import(text)).Message);
             var binary = CopyOfSample("0\nSECTION", "AC1032\0\u0001", "drawing.dwg");
             Assert.Equal("File is invalid and cannot be loaded", Assert.Throws<FileLoadException>(() => CAD.Import(binary)).Message);
-            using (File.Open(Sample, FileMode.Open, FileAccess.Read, FileShare.None))
+            var held = CopyOfSample("EOF", "EOF");
+            using (File.Open(held, FileMode.Open, FileAccess.Read, FileShare.None))
             {
-                Assert.Equal("File is already open and cannot be loaded", Assert.Throws<IOException>(() => CAD.Import(Sample)).Message);
+                Assert.Equal("File is already open and cannot be loaded", Assert.Throws<IOException>(() => CAD.Import(held)).Message);
             }
         }
     }
