@@ -43,7 +43,7 @@ namespace Dynamo.Translation.Base
         /// </summary>
         public override int GetHashCode()
         {
-            return propertyName.GetHashCode() ^ comparisonOperator.GetHashCode() ^ propertyValue.GetHashCode();
+            return propertyName.GetHashCode() ^ comparisonOperator.GetHashCode() ^ (propertyValue?.GetHashCode() ?? 0);
         }
 
         public static bool operator ==(Condition x, Condition y)

@@ -51,12 +51,13 @@ namespace Dynamo.Translation.Base
                 throw new IOException(Resources.Warning_FileLoadInUse);
             }
 
-            // The loader is built even when loading fails, and the caller still receives the
-            // failure as FileLoadException.
+            // The loader is built even when loading fails; it is disposed before the caller
+            // receives the failure as FileLoadException.
             var fileLoader = new FileLoader(filePath, unit);
 
             if (!fileLoader.loadSuccess)
             {
+                fileLoader.Dispose();
                 throw new FileLoadException(Resources.Warning_FileLoadFailed);
             }
 
@@ -115,7 +116,7 @@ namespace Dynamo.Translation.Base
         /// Returns the file name of the loaded file.
         /// </summary>
         [IsVisibleInDynamoLibrary(false)]
-        public string FileName => Path.GetFileName(this.fileLoader.GetFilePath());
+        public string FileName => Path.GetFileName(this.fileLoader?.GetFilePath());
 
         public override string ToString()
         {

@@ -75,10 +75,11 @@ namespace Dynamo.Translation.Base
                 throw new IOException(Resources.Warning_FileWriteInUse);
             }
 
-            // The writer is disposed right after writing. If Write throws, Dispose is not reached.
-            var writer = new Proxy.FileWriter();
-            writer.Write(filePath, ptrList, ptrListCurve, vecOfDblVec);
-            writer.Dispose();
+            // The writer is disposed right after writing, also when Write throws.
+            using (var writer = new Proxy.FileWriter())
+            {
+                writer.Write(filePath, ptrList, ptrListCurve, vecOfDblVec);
+            }
 
             return filePath;
         }

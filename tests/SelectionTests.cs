@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Dynamo.Proxy;
 using Newtonsoft.Json;
@@ -53,6 +54,9 @@ namespace Dynamo.Translation.Base.Tests
             var json = JsonConvert.SerializeObject(condition);
             Assert.Equal("{\"Name\":\"Color\",\"OP\":\"IsNotEqualTo\",\"Value\":\"255,0,0\"}", json);
             Assert.Equal(condition, JsonConvert.DeserializeObject<Condition>(json));
+
+            // A condition without a value hashes like any other.
+            Assert.Contains(default(Condition), new HashSet<Condition> { default(Condition) });
         }
     }
 }
