@@ -158,39 +158,39 @@ namespace Dynamo.Translation.Base
                 ImportedObject wrapped;
                 if (item is Proxy.Layer layerItem)
                 {
-                    wrapped = new Layer(layerItem as Proxy.Layer);
+                    wrapped = new Layer(layerItem);
                 }
                 else if (item is Proxy.Brep brepItem)
                 {
-                    wrapped = new Brep(brepItem as Proxy.Brep);
+                    wrapped = new Brep(brepItem);
                 }
                 else if (item is Proxy.Point pointItem)
                 {
-                    wrapped = new Points(pointItem as Proxy.Point);
+                    wrapped = new Points(pointItem);
                 }
                 else if (item is Proxy.Curve curveItem)
                 {
-                    wrapped = new Curves(curveItem as Proxy.Curve);
+                    wrapped = new Curves(curveItem);
                 }
                 else if(item is Proxy.RenderStyle renderItem)
                 {
-                    wrapped = new RenderStyle(renderItem as Proxy.RenderStyle);
+                    wrapped = new RenderStyle(renderItem);
                 }
                 else if (item is Proxy.Instance instanceItem)
                 {
-                    wrapped = new Instance(instanceItem as Proxy.Instance);
+                    wrapped = new Instance(instanceItem);
                 }
                 else if (item is Proxy.Part partItem)
                 {
-                    wrapped = new Part(partItem as Proxy.Part);
+                    wrapped = new Part(partItem);
                 }
                 else if (item is Proxy.Assembly asmItem)
                 {
-                    wrapped = new Assembly(asmItem as Proxy.Assembly);
+                    wrapped = new Assembly(asmItem);
                 }
                 else if (item is Proxy.IndexMesh indexMeshItem)
                 {
-                    wrapped = new IndexMesh(indexMeshItem as Proxy.IndexMesh);
+                    wrapped = new IndexMesh(indexMeshItem);
                 }
                 else
                 {

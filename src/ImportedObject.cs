@@ -137,8 +137,7 @@ namespace Dynamo.Translation.Base
                 var proxyProps = this.proxyObject.GetProperties();
                 foreach (var proxyProp in proxyProps)
                 {
-                    var key = (PropertyName)proxyProp.Key;
-                    props.Add(key, new HashSet<string>(proxyProp.Value));
+                    props.Add(proxyProp.Key, new HashSet<string>(proxyProp.Value));
                 }
 
             }

@@ -55,7 +55,7 @@ namespace Dynamo.Translation.Base
             // Empty input returns an empty set, while an empty name list returns every object
             // unfiltered.
             if (importedObjects == null || !importedObjects.Any())
-                return Enumerable.Empty<ImportedObject>(); ;
+                return Enumerable.Empty<ImportedObject>();
 
             if (names == null || !names.Any())
                 return importedObjects;
