@@ -43,11 +43,11 @@ namespace Dynamo.Translation.Base
             // so nested children get the full placement.
             DoubleVector totalTransform;
             if (transform != null)
-                totalTransform = Instance.GetMulplication(this.Transform, transform);
+                totalTransform = Instance.GetMultiplication(this.Transform, transform);
             else totalTransform = this.Transform;
 
             List<object> childGeoms = new List<object>();
-            List<IntPtr> Breps = new List<IntPtr>();
+            List<IntPtr> brepCopies = new List<IntPtr>();
 
             // internal transform can then be applied to child items
             // do this through a method on each type that returns the transformed geometry
@@ -57,14 +57,14 @@ namespace Dynamo.Translation.Base
                 if (child is Brep)
                 {
                     // A zero pointer means no copy was produced, so it is skipped.
-                    var breps = (child as Brep).GetTransformedCopy(totalTransform);
-                    if(breps != IntPtr.Zero)
-                        Breps.Add(breps);
+                    var brepCopy = (child as Brep).GetTransformedCopy(totalTransform);
+                    if(brepCopy != IntPtr.Zero)
+                        brepCopies.Add(brepCopy);
                 }
                 else if (child is IndexMesh)
                 {
-                    var IndexMesh = child as IndexMesh;
-                    var transformedMesh = IndexMesh.ToMesh(totalTransform);
+                    var indexMesh = child as IndexMesh;
+                    var transformedMesh = indexMesh.ToMesh(totalTransform);
                     childGeoms.Add(transformedMesh);
                 }
                 else if (child is Instance)
@@ -76,7 +76,7 @@ namespace Dynamo.Translation.Base
 
             // Breps are turned into geometry only after all children are walked, so they always
             // come after meshes and nested results in the returned list.
-            foreach(IntPtr i in Breps)
+            foreach(IntPtr i in brepCopies)
             {
                 childGeoms.AddRange(Geometry.FromNativePointer(i));
             }
@@ -84,7 +84,7 @@ namespace Dynamo.Translation.Base
             return childGeoms;
         }
 
-        public static DoubleVector GetMulplication(DoubleVector v1, DoubleVector v2)
+        public static DoubleVector GetMultiplication(DoubleVector v1, DoubleVector v2)
         {
             return Proxy.Instance.GetMultiplication(v1, v2);
         }
